@@ -319,9 +319,7 @@ public class MessageReciever : MonoBehaviour {
 	{
 		Debug.Log("@@@ MessageReciever::UnPause():msg = " + msg);	
 		
-		// A time scale of 0 freezes time-based updates, so this call stops the game clock rather
-		// than restarting it.
-		Time.timeScale = 0;
+		Time.timeScale = 1;
 		
 		Debug.Log("Bye Unity......from IOS");
 	
@@ -425,19 +423,12 @@ public class MessageReciever : MonoBehaviour {
 	/* vuforia camera methods -start */
 	public void setNeedsArCameraFrameImage()
 	{
-		// Both setters only take effect while m_LogInfo is true; otherwise the request is ignored.
-		if(m_LogInfo == true)
-		{
-			shouldSendNextCamFrame = true;
-		}
+		shouldSendNextCamFrame = true;
 	}
 	
 	void setInternalMarkerName(string markerName)
 	{
-		if(m_LogInfo == true)
-		{
-			internalMarkerName = markerName;
-		}
+		internalMarkerName = markerName;
 	}
 	/* vuforia camera methods -end */
 	
