@@ -32,9 +32,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value = null){
 			bool received = false;
 			foreach(MonoBehaviour component in components){
-				MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
-					.Where(m => m.Name == methodName && m.GetParameters().Length <= 1)
-					.OrderBy(m => m.GetParameters().Length == (value == null ? 0 : 1) ? 0 : 1).FirstOrDefault();
+				MethodInfo method = component.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
 				if(method == null)
 					continue;
 				received = true;
