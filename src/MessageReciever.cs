@@ -1,6 +1,7 @@
 using UnityEngine; 
 using System;
 using System.Text;
+using System.Globalization;
 using System.Xml;
 
 public class MessageReciever : MonoBehaviour {
@@ -564,15 +565,14 @@ public class MessageReciever : MonoBehaviour {
 	/* Call from native code:Seek position tracking methods - Start */
 	void VolumeCntrlSeekPositon(string seekPosition)
 	{
-		// float.Parse uses the current culture, so a value such as "0.5" can fail on devices with
-		// a comma decimal separator. A value that fails to parse throws and leaves the old
-		// position.
-		volumeCntrlSeekPositon = float.Parse(seekPosition);
+		// Native code sends the value with a dot, whatever the device's culture. A value that
+		// fails to parse throws and leaves the old position.
+		volumeCntrlSeekPositon = float.Parse(seekPosition, CultureInfo.InvariantCulture);
 	}
 	
 	void PlayCntrlSeekPositon(string seekPosition)
 	{
-		playCntrlSeekPositon = float.Parse(seekPosition);
+		playCntrlSeekPositon = float.Parse(seekPosition, CultureInfo.InvariantCulture);
 	}
 	
 	void RemoveCurrentVideoObj()

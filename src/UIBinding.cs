@@ -431,7 +431,7 @@ public class UIBinding : MonoBehaviour
 	/// <summary>
 	/// Hands a photo to the plugin instance through raw JNI with an explicit int length and a Java
 	/// byte array, instead of a CallStatic wrapper. Requires AndroidInitializations to have set
-	/// _pluginBindingObj first; otherwise GetRawClass throws before the try block catches anything.
+	/// _pluginBindingObj first; otherwise the call throws inside the try and the error is only logged.
 	/// </summary>
 	public static void SendPhoto(int length, byte[] byteArrPtr){
 		Debug.Log("@@@ UIBinding::SendPhoto():length:"+length+" byteArrPtr:"+byteArrPtr);
@@ -456,6 +456,9 @@ public class UIBinding : MonoBehaviour
 		}catch(Exception e){
 			Debug.LogError("@@@ UIBinding::SendPhoto():e:"+e.Message);
 		}
+		// The local array is deleted once the call is done, so photos do not fill the JNI local
+		// reference table.
+		AndroidJNI.DeleteLocalRef(byteArrayValue);
 	}
 	
 	

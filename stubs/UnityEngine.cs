@@ -182,7 +182,9 @@ namespace UnityEngine
 	{
 		public static bool debug;
 
+		// The new array is a local reference, which holds a place in the JVM's table until it is deleted.
 		public static IntPtr ConvertToJNIArray(Array array){
+			AndroidJNI.localReferences++;
 			return Handles.To(array);
 		}
 
@@ -193,6 +195,8 @@ namespace UnityEngine
 
 	public static class AndroidJNI
 	{
+		public static int localReferences;
+
 		public static int AttachCurrentThread(){
 			return 0;
 		}
@@ -200,6 +204,11 @@ namespace UnityEngine
 		// Each argument is its object where it holds a reference, else its int.
 		public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args){
 			Handles.PrintNativeCall(Handles.From(obj), (string)Handles.From(methodID), args.Select(a => a.l != IntPtr.Zero ? Handles.From(a.l) : a.i));
+		}
+
+		public static void DeleteLocalRef(IntPtr obj){
+			GCHandle.FromIntPtr(obj).Free();
+			localReferences--;
 		}
 	}
 }

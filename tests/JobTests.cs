@@ -286,11 +286,13 @@ public class JobTests
 
 	[Fact]
 	public void PhotoIsHandedToThePluginInstance(){
+		int localReferences = AndroidJNI.localReferences;
 		UIBinding.SendPhoto(3, new byte[]{1, 2, 3});
 		UIBinding.SendPhoto2(7);
 
 		Assert.Contains("native: " + Plugin + "#instance._SendPhoto(3, Byte[3])", output.ToString());
 		Assert.Contains("native: " + Plugin + "._SendPhoto2(7)", output.ToString());
+		Assert.Equal(localReferences, AndroidJNI.localReferences);
 		Assert.Equal("", errors.ToString());
 	}
 }
