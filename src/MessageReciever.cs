@@ -493,19 +493,15 @@ public class MessageReciever : MonoBehaviour {
 		
 		Debug.Log("@@@ MessageReciever::getMetaInfoAboutCurrentSelectedNode():node = "+ node);
 		
-		XmlNode currNode 			= node; 
+		string metaInfo = isObjectType(node);
 		
-		string metaInfo = isObjectType(currNode);
-		
-		
-		string resultCheck = metaInfo;
 		
 		// String.Compare ranks null below any string, so a null type from a null node matches
 		// neither branch and null is returned unchanged.
-		if(String.Compare(resultCheck,"Video") == 0)
+		if(String.Compare(metaInfo,"Video") == 0)
 		{
 			
-			XmlNodeList childNodes 		= currNode.ChildNodes;
+			XmlNodeList childNodes 		= node.ChildNodes;
 			XmlNodeList videoChilds 	= childNodes.Item(11).ChildNodes;
 			
 			// The first child of the Video block holds the marker properties; entries 0, 1, 2 and
@@ -524,9 +520,9 @@ public class MessageReciever : MonoBehaviour {
 			}
 		
 		}
-		else if(String.Compare(resultCheck,"3DObject") == 0)
+		else if(String.Compare(metaInfo,"3DObject") == 0)
 		{
-			XmlNodeList childNodes 		= currNode.ChildNodes;
+			XmlNodeList childNodes 		= node.ChildNodes;
 			XmlNodeList unity3DChilds 	= childNodes.Item(10).ChildNodes; 	// Unity3D
 			
 			
