@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, then the error paths they rest on. Messages reach the scene's
+/// One test for each thing the scripts do, then the error paths they rest on. Messages reach the scene's
 /// "MessageReciever" object by name through SendMessage, as the example delivers them; what reaches the
 /// native side is read from the lines the engine stand-in prints.
 /// </summary>
